@@ -13,10 +13,10 @@ public static class WebApiUtils
 
     public static string GetStdUserName(this HttpContext httpContext) => httpContext.User.FindFirstValue(ClaimTypes.Name);
 
-    public static IApplicationBuilder ServeStaticFilesFromAssembly(this IApplicationBuilder appBuilder, string requestPath, Assembly assemblyForResource, string resourceNamepsacePrefix) =>
+    public static IApplicationBuilder ServeStaticFilesFromAssembly(this IApplicationBuilder appBuilder, string requestPath, Assembly assemblyForResource, string resourceNamespacePrefix) =>
         appBuilder.UseStaticFiles(new StaticFileOptions
         {
             RequestPath = requestPath,
-            FileProvider = new EmbeddedFileProvider(assemblyForResource, $"{assemblyForResource.GetName().Name}.{resourceNamepsacePrefix}"),
+            FileProvider = new EmbeddedFileProvider(assemblyForResource, $"{assemblyForResource.GetName().Name}.{resourceNamespacePrefix}"),
         });
 }

@@ -25,7 +25,7 @@ public static class WebApiExtensions
     {
         appBuilder.ServeStaticFilesFromAssembly(requestPath: "/mfe.fenberen.ctrldict",
             assemblyForResource: typeof(CtrlCountersController).Assembly,
-            resourceNamepsacePrefix: "StaticFiles");
+            resourceNamespacePrefix: "StaticFiles");
 
         return appBuilder;
     }

@@ -1,7 +1,7 @@
 namespace FenbeRen.CtrlDict.WebApi;
 
 
-internal class ContollerUtils
+internal class ControllerUtils
 {
     public static void NormalizePaginationArgs(ref int pageNumber, ref int pageSize)
     {

@@ -34,7 +34,7 @@ public class CtrlRegistersController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:PAGE")]
     public async Task<PagedResp<CtrlRegister>> Pages(int current, int pageSize, int id, string code)
     {
-        ContollerUtils.NormalizePaginationArgs(ref current, ref pageSize);
+        ControllerUtils.NormalizePaginationArgs(ref current, ref pageSize);
 
         var result = await _repo.PaginateAsync(current, pageSize, q =>
         {

@@ -13,11 +13,11 @@ public class CtrlsAuthHostPreRun : IHostPreRun
 
     public async Task DoAsync(System.IServiceProvider sp)
     {
-        var q = sp.GetRequiredService<IFuncResourceRepo>();
+        var repo = sp.GetRequiredService<IFuncResourceRepo>();
         var biz = sp.GetRequiredService<IFuncResourceBiz>();
 
 
-        var inited = await CheckInitedAsync(q);
+        var inited = await CheckInitedAsync(repo);
         if (inited)
         {
             return;
@@ -28,36 +28,36 @@ public class CtrlsAuthHostPreRun : IHostPreRun
 
     private async Task InitAsync(IFuncResourceBiz biz)
     {
-        var input1 = new Input_AddFuncResource()
+        var pageInput = new Input_AddFuncResource()
         {
-            UniqueName = $"ctrls/ctrl:PAGE",
+            UniqueName = "ctrls/ctrl:PAGE",
             ParentId = 1,
             Kind = FuncResourceKind.Func,
             Url = "",
             Description = ""
         };
 
-        var input2 = new Input_AddFuncResource()
+        var readInput = new Input_AddFuncResource()
         {
-            UniqueName = $"ctrls/ctrl:READ",
+            UniqueName = "ctrls/ctrl:READ",
             ParentId = 1,
             Kind = FuncResourceKind.Func,
             Url = "",
             Description = ""
         };
 
-        var input3 = new Input_AddFuncResource()
+        var editInput = new Input_AddFuncResource()
         {
-            UniqueName = $"ctrls/ctrl:EDIT",
+            UniqueName = "ctrls/ctrl:EDIT",
             ParentId = 1,
             Kind = FuncResourceKind.Func,
             Url = "",
             Description = ""
         };
 
-        var r = await (from addFunc_pages in biz.AddFuncResourceAsync(input1)
-                       from addFunc_read in biz.AddFuncResourceAsync(input2)
-                       from addFunc_edit in biz.AddFuncResourceAsync(input3)
+        var r = await (from addFunc_pages in biz.AddFuncResourceAsync(pageInput)
+                       from addFunc_read in biz.AddFuncResourceAsync(readInput)
+                       from addFunc_edit in biz.AddFuncResourceAsync(editInput)
                        select new System.ValueTuple());
         if (r.IsError)
         {

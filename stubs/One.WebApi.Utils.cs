@@ -9,8 +9,6 @@ namespace FenbeRen.One.WebApi.Utils;
 
 public static class WebApiUtils
 {
-    public static string GetStdUserId(this HttpContext httpContext) => httpContext.User.FindFirstValue(ClaimTypes.NameIdentifier);
-
     public static string GetStdUserName(this HttpContext httpContext) => httpContext.User.FindFirstValue(ClaimTypes.Name);
 
     public static IApplicationBuilder ServeStaticFilesFromAssembly(this IApplicationBuilder appBuilder, string requestPath, Assembly assemblyForResource, string resourceNamespacePrefix) =>

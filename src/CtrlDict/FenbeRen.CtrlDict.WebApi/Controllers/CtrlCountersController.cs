@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -59,9 +58,6 @@ public class CtrlCountersController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<CtrlCounter>> Details(string code)
     {
-        var currentUserId = HttpContext.GetStdUserId();
-        var currentUserName = HttpContext.GetStdUserName();
-
         var item = await _repo.FindByCodeAsync(code);
         if (item is null)
         {
@@ -78,7 +74,6 @@ public class CtrlCountersController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<Evt_CtrlCounter_Edited>> Edit([FromBody] InputEditCtrlCounter input)
     {
-        var currentUserId = HttpContext.GetStdUserId();
         var userName = HttpContext.GetStdUserName();
 
         var r = await _executor.ExecuteAsync<Evt_CtrlCounter_Edited, FenbeRen.Zero.Core.IDomainErr>(async () =>

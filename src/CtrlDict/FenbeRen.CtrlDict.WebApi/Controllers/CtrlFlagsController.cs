@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -58,9 +57,6 @@ public class CtrlFlagsController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<CtrlFlag>> Details(string code)
     {
-        var currentUserId = HttpContext.GetStdUserId();
-        var currentUserName = HttpContext.GetStdUserName();
-
         var item = await _repo.FindByCodeAsync(code);
         if (item is null)
         {
@@ -77,7 +73,6 @@ public class CtrlFlagsController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<Evt_CtrlFlag_Edited>> Edit([FromBody] InputEditCtrlFlag input)
     {
-        var currentUserId = HttpContext.GetStdUserId();
         var userName = HttpContext.GetStdUserName();
 
         var r = await _executor.ExecuteAsync<Evt_CtrlFlag_Edited, FenbeRen.Zero.Core.IDomainErr>(async () =>

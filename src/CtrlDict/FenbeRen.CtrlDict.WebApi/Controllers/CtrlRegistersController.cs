@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -58,9 +57,6 @@ public class CtrlRegistersController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<CtrlRegister>> Details(string code)
     {
-        var currentUserId = HttpContext.GetStdUserId();
-        var currentUserName = HttpContext.GetStdUserName();
-
         var item = await _repo.FindByCodeAsync(code);
         if (item is null)
         {
@@ -77,7 +73,6 @@ public class CtrlRegistersController : ControllerBase
     [Authorize(Policy = "FuncRes: ctrls/ctrl:EDIT")]
     public async Task<Resp<Evt_CtrlRegister_Edited>> Edit([FromBody] InputEditCtrlRegister input)
     {
-        var currentUserId = HttpContext.GetStdUserId();
         var userName = HttpContext.GetStdUserName();
 
         var r = await _executor.ExecuteAsync<Evt_CtrlRegister_Edited, FenbeRen.Zero.Core.IDomainErr>(async () =>
